@@ -59,7 +59,8 @@ public class LogoInfo : MonoBehaviour
                     this.isLocked = true;
                 break;
             }
-            if (isLocked == true)
+            // Unlocks only once the last level is found done too.
+            if (isLocked == true && i == _levelInfo.Length - 1)
                 this.isLocked = false;
         }
     }
