@@ -40,6 +40,10 @@ public class LevelTests
         Assert.True(Vector3.Distance(new Vector3(-1, -140, -1), play.At("Blockx1(Clone)")) < 0.2f);
         Assert.Equal(Play.Cell(0, 4.5f), play.At("Pango"));
         Assert.Equal("Static_1", play.Get<Animator>("Body").state);
+        Assert.Equal(10, play.Get("Floor").transform.childCount);
+        Assert.Equal(Play.Cell(9, 6), play.At("Floor 9"));
+        Assert.Equal(0.35f, play.Get<SpriteRenderer>("Floor 9").color.g, 2);
+        Assert.Equal(0.3f, play.Get<SpriteRenderer>("Inventory").color.r, 2);
         Assert.True(play.Shown("goBackButton"));
         Assert.False(play.Shown("Map"));
         Assert.Equal(new Vector3(0, -100, -180), Camera.main.transform.position);
