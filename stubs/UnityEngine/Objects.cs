@@ -118,7 +118,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool register)
@@ -209,8 +208,6 @@ namespace UnityEngine
                 if (awake && gameObject.running) Call(value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
 
         internal override void Activate(bool on)
         {

@@ -98,7 +98,7 @@ namespace UnityEngine
         internal static int frameCount;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -108,7 +108,6 @@ namespace UnityEngine
         /// <summary>Screen position of the pointer, set by the host.</summary>
         public static Vector3 mousePosition { get; set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
