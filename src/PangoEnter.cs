@@ -89,15 +89,18 @@ public class PangoEnter : MonoBehaviour
 
 	public IEnumerator PauseInGameSoundLong()
 	{
-		levelMusic.Pause();
-		yield return new WaitForSeconds(longSound);
-		levelMusic.UnPause();
+		return PauseInGameSound(longSound);
 	}
 
 	public IEnumerator PauseInGameSoundShort()
 	{
+		return PauseInGameSound(shortSound);
+	}
+
+	private IEnumerator PauseInGameSound(float seconds)
+	{
 		levelMusic.Pause();
-		yield return new WaitForSeconds(shortSound);
+		yield return new WaitForSeconds(seconds);
 		levelMusic.UnPause();
 	}
 

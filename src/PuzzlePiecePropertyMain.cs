@@ -44,7 +44,7 @@ public class PuzzlePiecePropertyMain : MonoBehaviour
 		Dictionary<PuzzlePieceProperty, Vector2> cells = Cells(x, y);
 		foreach (Vector2 cell in cells.Values)
 		{
-			if (cell.x < 0 || cell.x >= grid.Column || cell.y < 0 || cell.y >= grid.Line || map.GetBlockAt(cell) != null)
+			if (!grid.isInGrid(grid.CoordinateToWorldPosition(cell)) || map.GetBlockAt(cell) != null)
 				return PiecePlacement.BadPlacement;
 		}
 		Vector2 goal = grid.WorldPositionToCoordinate(grid.objectif.transform.position);

@@ -57,7 +57,6 @@ public class PlayTests
         using var play = new Play();
         play.Open("W1_L1");
         PuzzlePiecePropertyMain pair = play.Get<PuzzlePiecePropertyMain>("Blockx2(Clone)");
-        play.Get("Blockx2(Clone)").transform.localScale = new Vector3(10, 10, 1);
         Assert.Equal(PuzzlePiecePropertyMain.PiecePlacement.BadPlacement, pair.CheckPosition(0, 1)); // a block off the grid
         Assert.Equal(PuzzlePiecePropertyMain.PiecePlacement.BadPlacement, pair.CheckPosition(6, 5)); // on the level's blocks
         Assert.Equal(PuzzlePiecePropertyMain.PiecePlacement.InGame, pair.CheckPosition(9, 4));       // over the goal

@@ -48,8 +48,7 @@ namespace UnityEngine
 
         /// <summary>With includeInactive, the scene's inactive objects too; never a prefab.</summary>
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
-            Scene.objects.ToArray().Where(g => !g.isPrefab && g.transform.parent == null).SelectMany(Scene.All)
-                .Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Scene.Live(includeInactive).SelectMany(g => g.components).OfType<T>().ToArray();
 
         static Object Clone(Object original)
         {

@@ -15,9 +15,9 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> All(GameObject g) =>
             new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(t => All(t.gameObject)));
 
-        /// <summary>Objects that run: in the scene and active in the hierarchy.</summary>
-        internal static List<GameObject> Live() => objects.ToArray().Where(g => !g.isPrefab && g.transform.parent == null)
-            .SelectMany(All).Where(g => g.activeInHierarchy && !g.destroyed).ToList();
+        /// <summary>Objects that run: in the scene and active in the hierarchy; with includeInactive, the inactive ones too.</summary>
+        internal static List<GameObject> Live(bool includeInactive = false) => objects.ToArray().Where(g => !g.isPrefab && g.transform.parent == null)
+            .SelectMany(All).Where(g => (includeInactive || g.activeInHierarchy) && !g.destroyed).ToList();
     }
 
     /// <summary>The host's part of the engine: runs frames and clears the scene.</summary>

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: the UI components and UnityEvent.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Events
 {
