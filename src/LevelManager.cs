@@ -635,9 +635,10 @@ public class LevelManager : MonoBehaviour
 		{
 			Camera.main.orthographicSize = initialCamSize;
 		}
-		// Undoes the x10 applied to the camera child in LaunchNewLevelPreparation, including when
-		// tmpReposition was false and nothing was multiplied.
-		Camera.main.transform.GetChild(0).transform.localScale /= 10;
+		// Undoes the x10 applied to the camera child in LaunchNewLevelPreparation, only when
+		// tmpReposition was true and it was multiplied.
+		if (tmpReposition == true)
+			Camera.main.transform.GetChild(0).transform.localScale /= 10;
 		if (playStory == true)
 		{
 			cam.Outro(null);

@@ -8,13 +8,15 @@ public class Objectif : MonoBehaviour
 
 	private Vector3 originalScale;
 
-	/// <summary>
-	/// The scale is captured at each call, so calling again mid-squash would take the enlarged
-	/// scale as the new base.
-	/// </summary>
+	// The base scale is captured once, after LevelManager sized the goal, so calling again
+	// mid-squash does not take the enlarged scale as the new base.
+	private void Start()
+	{
+		originalScale = transform.localScale;
+	}
+
 	public void CallSquash()
     {
-		originalScale = transform.localScale;
 		audioPango.clip = objectifSound;
 		audioPango.pitch = 1.0f;
 		audioPango.Play();

@@ -63,12 +63,16 @@ public class LevelTests
         using var play = new Play();
         play.Open("W1_L1");
         play.Do("click goBackButton", "wait 1.5");
+        Vector3 fadeScale = Camera.main.transform.GetChild(0).localScale;
         play.Get<LevelInfo>("W2_L1_Easy").EditNewLevelManager();
         play.Do("wait 4");
         // World 1's blocks stay beside world 2's.
         Assert.Equal(8 + 18, play.Get("Grid").transform.childCount);
         Assert.Equal(6, Camera.main.orthographicSize);
         Assert.True(play.Shown("goBackButton"));
+        // Going back leaves the camera's child at its scale, as nothing multiplied it.
+        play.Do("click goBackButton", "wait 1.5");
+        Assert.Equal(fadeScale, Camera.main.transform.GetChild(0).localScale);
     }
 
     [Fact]

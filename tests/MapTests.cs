@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,9 +28,15 @@ public class MapTests
         // An existing profile: its done levels show done, and a world all done unlocks its end logo.
         made.isEasy = true;
         made.difficultyData[0].worldData[1].infosLevels[0].isDone = true;
+        made.difficultyData[0].worldData[0].infosLevels[0].isDone = true;
         made.Save(ProfilePath(play));
         play.scene = GameScene.Build("Tester", false);
+        TextWriter console = Console.Out, log = new StringWriter();
+        Console.SetOut(log);
         play.Do("click ProfileButton", "wait 0.5");
+        Console.SetOut(console);
+        // With the first level done and the second not, the end logo stays locked without toggling.
+        Assert.DoesNotContain("_bt is now unlock World1", log.ToString());
         Assert.NotNull(play.Get("W2_L1_Easy"));
         Assert.Equal("W2_L1 on", play.Get<Image>("W2_L1_Easy").sprite.name);
         Assert.True(play.Get<LogoInfo>("World1/End").isLocked);
