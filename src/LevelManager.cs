@@ -320,9 +320,9 @@ public class LevelManager : MonoBehaviour
 			var right = map.GetBlockAt((int)lvl.blocks[i].position.x - 1, (int)lvl.blocks[i].position.y);
 			var top = map.GetBlockAt((int)lvl.blocks[i].position.x, (int)lvl.blocks[i].position.y + 1);
 			var bottom = map.GetBlockAt((int)lvl.blocks[i].position.x, (int)lvl.blocks[i].position.y - 1);
-			// Despite its name this counts empty sides, from 0 (fully surrounded) to 4 (isolated),
-			// and the branches below pick a sprite by that count.
-			int numBlockAround = 0;
+			// Counts empty sides, from 0 (fully surrounded) to 4 (isolated); the branches below
+			// pick a sprite by that count.
+			int numEmptySides = 0;
 			bool tb = false, rb = false, lb = false, bb = false;
 
 			// empty sides around
@@ -350,19 +350,19 @@ public class LevelManager : MonoBehaviour
 
 			if (bb)
 			{
-				numBlockAround++;
+				numEmptySides++;
 			}
 			if (tb)
 			{
-				numBlockAround++;
+				numEmptySides++;
 			}
 			if (lb)
 			{
-				numBlockAround++;
+				numEmptySides++;
 			}
 			if (rb)
 			{
-				numBlockAround++;
+				numEmptySides++;
 			}
 
 			// End blocks keep the sprite set by InitType and are never retiled.
@@ -375,7 +375,7 @@ public class LevelManager : MonoBehaviour
 				// One empty side: mySprite[0] for an open top or bottom, turned 180 degrees when
 				// the top is open; mySprite[5] for an open side, turned when the x - 1 side is
 				// open.
-				if (numBlockAround == 1)
+				if (numEmptySides == 1)
 				{
 					if (tb || bb)
 					{
@@ -394,7 +394,7 @@ public class LevelManager : MonoBehaviour
 						sr.sprite = res.mySprite[5];
 					}
 				}
-				else if (numBlockAround == 2)
+				else if (numEmptySides == 2)
 				{
 					// Two opposite empty sides use the straight tile mySprite[4]; two adjacent
 					// ones use the corner tile mySprite[2], rotated by which pair is open.
@@ -430,7 +430,7 @@ public class LevelManager : MonoBehaviour
 						}
 					}
 				}
-				else if (numBlockAround == 3)
+				else if (numEmptySides == 3)
 				{
 					// Three empty sides: later checks override earlier ones, so only the last
 					// matching missing side decides the rotation.
@@ -448,7 +448,7 @@ public class LevelManager : MonoBehaviour
 						sr.gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
 					}
 				}
-				else if(numBlockAround == 4)
+				else if(numEmptySides == 4)
 				{
 					sr.sprite = res.mySprite[6];
 				}
@@ -461,11 +461,11 @@ public class LevelManager : MonoBehaviour
 			else if (block.blockType == PuzzlePieceProperty.BlockType.Start)
 			{
 				// Start blocks only vary their sprite by the count, with no rotation.
-				if (numBlockAround == 3)
+				if (numEmptySides == 3)
 				{
 					sr.sprite = res.mySprite[8];
 				}
-				else if (numBlockAround == 2)
+				else if (numEmptySides == 2)
 				{
 					sr.sprite = res.mySprite[9];
 				}
@@ -565,10 +565,10 @@ public class LevelManager : MonoBehaviour
 		return grid.CoordinateToWorldPosition(LevelMap.instance.positionEnter + Vector2.up / 2);
 	}
 
-	public void LaunchNewLevel(bool myAction)
+	public void LaunchNewLevel(bool reposition)
 	{	
 		// Stored because the fade calls LaunchNewLevelPreparation later with no arguments.
-		tmpReposition = myAction;
+		tmpReposition = reposition;
 		// Set to -1 before each fade, both here and in GoBackToMenu.
 		grid.nbPiecesInventory = -1;
 		cam.Intro(LaunchNewLevelPreparation, idCurrentLvl);

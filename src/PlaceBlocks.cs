@@ -65,15 +65,15 @@ public class PlaceBlocks : MonoBehaviour
         rot = this.gameObject.transform.eulerAngles.z;
         // Rounds to the nearest 24° step; for example, 35° gives 11 remainder, so 24°, while 37°
         // gives 13, so 48°. 348° and above wraps to 0.
-        float tmp = rot % 24f;
-        if (tmp < 12f)
+        float remainder = rot % 24f;
+        if (remainder < 12f)
         {
-            rot = rot - tmp;
+            rot = rot - remainder;
 
         }
         else
         {
-            rot = (rot - tmp + 24f) % 360;
+            rot = (rot - remainder + 24f) % 360;
         }
 
 

@@ -194,10 +194,10 @@ public class WorldManager : MonoBehaviour
 
                 // Spreads levels over 8 units from -4.1; for example, 4 levels are placed at x
                 // -4.1, -2.1, -0.1 and 1.9.
-                float tmp = 8f / worldInfos[i].levelsInfos.Length;
+                float levelSpacing = 8f / worldInfos[i].levelsInfos.Length;
 
                 go2.transform.SetParent(listLevels.transform);
-                go2.transform.localPosition = new Vector3(-4.1f + (tmp * n), 1.2f, 0f);
+                go2.transform.localPosition = new Vector3(-4.1f + (levelSpacing * n), 1.2f, 0f);
                 go2.transform.localScale = new Vector3(0.018f, 0.018f, 0f);
 
                 if (worldInfos[i].levelsInfos[n].multiDifficulty)
