@@ -82,7 +82,6 @@ public class LevelInfo : MonoBehaviour
                 child.GetComponent<LevelManager>().DestroyObjects();
         }
 
-        int i = Swipe.currentWorld;
         LevelManager lvlMan = transform.parent.parent.GetComponent<LevelManager>();
         // The level file is found by this button's name, which may carry an _Easy or _Hard suffix
         // set by WorldManager.

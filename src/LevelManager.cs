@@ -502,12 +502,12 @@ public class LevelManager : MonoBehaviour
 
 		/* bg */
 
-		rep = (Vector3)(bg.GetComponent<PrefabPositionReference>().offsetCenter * scaleRatio);
+		rep = bg.GetComponent<PrefabPositionReference>().offsetCenter * scaleRatio;
 		bg.transform.position = grid.transform.position - rep; // offset
 		
 		/* left mg */
 
-		rep = (Vector3)(ml.GetComponent<PrefabPositionReference>().topRight * scaleRatio);
+		rep = ml.GetComponent<PrefabPositionReference>().topRight * scaleRatio;
 
 		// The left margin's top-right corner is pinned to the cell corner half a cell left and
 		// above the character's start; the extra 5 on z sets its depth.
@@ -518,7 +518,7 @@ public class LevelManager : MonoBehaviour
 
 		/* right mg */
 
-		rep = (Vector3)(mr.GetComponent<PrefabPositionReference>().topLeft * scaleRatio);
+		rep = mr.GetComponent<PrefabPositionReference>().topLeft * scaleRatio;
 
 		// The right margin's top-left corner is pinned half a cell right of and above the exit
 		// cell.

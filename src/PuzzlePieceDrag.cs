@@ -307,28 +307,28 @@ public class PuzzlePieceDrag : TouchableAndRelease
 			Debug.Log("ROTATION : " + transform.rotation.z);
 			if (transform.name.StartsWith("Blockx2_Escalier("))
 			{
-				nbPiecesInventoryTmp = --nbPiecesInventoryTmp;
+				--nbPiecesInventoryTmp;
 			}
 			else if (transform.name.StartsWith("Blockx2_Escalier_"))
 			{
-				nbPiecesInventoryTmp = --nbPiecesInventoryTmp;
+				--nbPiecesInventoryTmp;
 			}
 			else if (transform.name.StartsWith("Blockx3_Escalier_") && (transform.rotation.z > - 1.1f && transform.rotation.z < - 0.9f))
 			{
-				nbPiecesInventoryTmp = nbPiecesInventoryTmp;
+				// keeps the running count as its slot
 			}
 			else if (transform.name.StartsWith("Blockx3_Escalier_"))
 			{
-				nbPiecesInventoryTmp = nbPiecesInventoryTmp -= 2;
+				nbPiecesInventoryTmp -= 2;
 			}
 			else if (transform.name.StartsWith("Blockx3_Escalier(") && (transform.rotation.z < - 1.1f || transform.rotation.z > - 0.9f))
 			{
-				nbPiecesInventoryTmp = nbPiecesInventoryTmp -= 2;
+				nbPiecesInventoryTmp -= 2;
 			}
 			else if (transform.name.StartsWith("Blockx3_Escalier("))
 			{
 				Debug.Log("TESTTTT");
-				nbPiecesInventoryTmp = --nbPiecesInventoryTmp;
+				--nbPiecesInventoryTmp;
 				grid.nbPiecesInventory--;
 			}
 			Debug.Log("POSITION : " + nbPiecesInventoryTmp);

@@ -170,7 +170,7 @@ public class WorldManager : MonoBehaviour
 
             int j = 0;
 
-            LevelManager lm = worldInfos[i].levelManager.GetComponent<LevelManager>();
+            LevelManager lm = worldInfos[i].levelManager;
             lm.pango = pango;
             lm.grid = grid;
             lm.map = map;
